@@ -1,5 +1,5 @@
-// Stand-in for SQL Server with the company database. The database is the XML file that the connection
-// string names, beside the program; each command answers what EMilan sends, computed from that file.
+// Stand-in for SQL Server: the company database is the XML file that the connection string names,
+// beside the program; commands answer what EMilan sends from that file.
 using System;
 using System.Data;
 using System.Data.Common;
@@ -56,7 +56,7 @@ namespace Stubs
             StandInConnection connection = (StandInConnection)Connection;
             DataSet data = connection.Data;
             DataTable result = new DataTable("Table");
-            result.Columns.Add("Column1");
+            result.Columns.Add();
             if (CommandText == "uspUploadsForUPCMapping")
             {
                 foreach (DataRow product in data.Tables["tblProd_Mas"].Rows)

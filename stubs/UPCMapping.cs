@@ -1,5 +1,5 @@
-// Stand-in for the UPC mapping service, its client and its server in one. A user's data is
-// UPCMapping/<UserID>.xml beside the program, tables Products and Partners; a user without that file is refused.
+// Stand-in for the UPC mapping service, client and server: a user's data is UPCMapping/<UserID>.xml
+// beside the program, tables Products and Partners; a user without that file is refused.
 using System;
 using System.Data;
 using System.IO;
@@ -61,7 +61,7 @@ namespace EDE2
 
         public void ConfirmDownload(string batchID)
         {
-            foreach (DataRow row in data.Tables["Products"].Rows.Cast<DataRow>().Where(row => row["BatchID"].ToString() == batchID).ToList())
+            foreach (DataRow row in data.Tables["Products"].Select("BatchID = '" + batchID + "'"))
             {
                 row.Delete();
             }

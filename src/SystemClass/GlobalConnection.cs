@@ -8,7 +8,7 @@ namespace SystemClass
 {
     public static class GlobalConnection
     {
-        private static DbCommand OpenCommand(string text, CommandType type, string[] paramNames, object[] paramValues, DbTransaction transaction)
+        private static DbCommand OpenCommand(string text, CommandType type, string[] paramNames, object[] paramValues)
         {
             ConnectionStringSettings settings = ConfigurationManager.ConnectionStrings["EMilan"];
             DbConnection connection = DbProviderFactories.GetFactory(settings.ProviderName).CreateConnection();
@@ -17,7 +17,6 @@ namespace SystemClass
             DbCommand command = connection.CreateCommand();
             command.CommandText = text;
             command.CommandType = type;
-            command.Transaction = transaction;
             for (int i = 0; i < paramNames.Length; i++)
             {
                 DbParameter parameter = command.CreateParameter();
@@ -30,27 +29,20 @@ namespace SystemClass
 
         public static void GetDataTable(DataTable dataTable, string spName)
         {
-            using (DbCommand command = OpenCommand(spName, CommandType.StoredProcedure, new string[0], new object[0], null))
-            using (command.Connection)
-            {
-                dataTable.Load(command.ExecuteReader());
-            }
+            dataTable.Load(OpenCommand(spName, CommandType.StoredProcedure, new string[0], null).ExecuteReader(CommandBehavior.CloseConnection));
         }
 
         public static DataSet ExecuteQuery(string query)
         {
             DataSet dataSet = new DataSet();
-            using (DbCommand command = OpenCommand(query, CommandType.Text, new string[0], new object[0], null))
-            using (command.Connection)
-            {
-                dataSet.Load(command.ExecuteReader(), LoadOption.OverwriteChanges, "Table");
-            }
+            dataSet.Load(OpenCommand(query, CommandType.Text, new string[0], null).ExecuteReader(CommandBehavior.CloseConnection), LoadOption.OverwriteChanges, "Table");
             return dataSet;
         }
 
         public static string ExecuteSPReturnString(string spName, string[] paramNames, object[] paramValues, DbTransaction transaction)
         {
-            using (DbCommand command = OpenCommand(spName, CommandType.StoredProcedure, paramNames, paramValues, transaction))
+            DbCommand command = OpenCommand(spName, CommandType.StoredProcedure, paramNames, paramValues);
+            command.Transaction = transaction;
             using (command.Connection)
             {
                 return Convert.ToString(command.ExecuteScalar());
@@ -59,9 +51,7 @@ namespace SystemClass
 
         public static void SetAddDataXML(string spName, DataSet dataSet, long id, string[] paramNames, object[] paramValues)
         {
-            string[] names = new string[] { "XML", "ID" }.Concat(paramNames).ToArray();
-            object[] values = new object[] { dataSet.GetXml(), id }.Concat(paramValues).ToArray();
-            using (DbCommand command = OpenCommand(spName, CommandType.StoredProcedure, names, values, null))
+            DbCommand command = OpenCommand(spName, CommandType.StoredProcedure, new string[] { "XML", "ID" }.Concat(paramNames).ToArray(), new object[] { dataSet.GetXml(), id }.Concat(paramValues).ToArray());
             using (command.Connection)
             {
                 command.ExecuteNonQuery();
