@@ -82,7 +82,6 @@ namespace EMilan
                     if ((Guid)dataTableOfImportIDs.Rows[0]["BatchID"] != Guid.Empty)
                     {
                         string batchID = BrironexConvert.ToString(dataTableOfImportIDs.Rows[0]["BatchID"]);
-                        objUPC.ConfirmDownload(batchID);
 
                         DataTable dt = dataTableOfImportIDs.Clone();
                         foreach (DataRow row in dataTableOfImportIDs.Rows)
@@ -103,6 +102,7 @@ namespace EMilan
                         dt.TableName = "Detail";
                         long Id = 0;
                         GlobalConnection.SetAddDataXML(@"uspImportIDsAddUpd", dataSet, Id, new string[] { "IsLink" }, new object[] { true });
+                        objUPC.ConfirmDownload(batchID);
                     }
                     GlobalError.Show("Downloaded Products Successfully.", "Download Products");
                 }
@@ -156,7 +156,7 @@ namespace EMilan
                     dt.TableName = "Detail";
                     ID = 0;
                     GlobalConnection.SetAddDataXML(@"uspImportIDsAddUpd", dataSet, ID, new string[] { "IsLink" }, new object[] { true });
-                    dt.WriteXml(General.gblstrExecutableDir + "\\BrironexTemp\\XMLPartnersIfDownload.xml");
+                    dt.WriteXml(General.gblstrExecutableDir + "\\BrironexTemp\\XMLPartnersIfDownload2.xml");
                     GlobalError.Show("Downloaded Partners Successfully.", "Download Partners");
                 }
                 else

@@ -44,6 +44,10 @@ namespace EMilan.Tests
         {
             Write(Product, "");
             Run("626");
+            using (File.Create(Path.Combine(Dir, "BrironexTemp", "XMLIfDownload2.xml")))
+            {
+                Run("627");
+            }
             Assert.Contains("Download Products: Downloaded Products Successfully.", Run("627"));
             Assert.Equal(new string[] { "1=111" }, Links());
             Assert.Contains("Download Products: No Products to Download !!!", Run("627"));
