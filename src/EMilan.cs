@@ -5,8 +5,6 @@ using SystemClass;
 using GeneralClass;
 using System.Data;
 using System.IO;
-using System.Data.SqlClient;
-using System.Data.OleDb;
 
 namespace EMilan
 {
@@ -35,7 +33,7 @@ namespace EMilan
 
                 GlobalConnection.GetDataTable(dataTable, "uspUploadsForUPCMapping");
 
-                StreamWriter sw = new System.IO.StreamWriter(filePath, false); //create a file
+                StreamWriter sw = new StreamWriter(filePath, false); //create a file
                 if (dataTable.Rows.Count > 0)
                 {
                     sw.WriteLine("UPC|ProductCode|ProductName|ProductPack|CompanyName|PTS|PTR|MRP|GenericName");
@@ -122,7 +120,7 @@ namespace EMilan
             Int64 ID = 0;
             try
             {
-                DataTable dataTableOfImportIDs = objUPC.GetMyPartners(SystemClass.General.AWACSUserID, SystemClass.General.AWACSPWD);
+                DataTable dataTableOfImportIDs = objUPC.GetMyPartners(General.AWACSUserID, General.AWACSPWD);
                 if (dataTableOfImportIDs.Rows.Count > 0)
                 {
                     dataTableOfImportIDs.WriteXml(General.gblstrExecutableDir + "\\BrironexTemp\\XMLPartnersIfDownload.xml");
