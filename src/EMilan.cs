@@ -86,8 +86,7 @@ namespace EMilan
                         {
                             if (BrironexConvert.ToInt64(row["FKLinkedID"]) != 0)
                             {
-                                string sExist = null;
-                                sExist = GlobalConnection.ExecuteSPReturnString("uspIsMasterIDExist", new string[] { "FKLinkedID", "MasterType" }, new object[]{
+                                string sExist = GlobalConnection.ExecuteSPReturnString("uspIsMasterIDExist", new string[] { "FKLinkedID", "MasterType" }, new object[]{
                                         row["FKLinkedID"],row["MasterType"]}, null);
                                 if (string.IsNullOrEmpty(sExist) || string.IsNullOrWhiteSpace(sExist))
                                 {
@@ -98,8 +97,7 @@ namespace EMilan
                         dt.WriteXml(General.gblstrExecutableDir + "\\BrironexTemp\\XMLIfDownload2.xml");
                         dataSet.Tables.Add(dt);
                         dt.TableName = "Detail";
-                        long Id = 0;
-                        GlobalConnection.SetAddDataXML(@"uspImportIDsAddUpd", dataSet, Id, new string[] { "IsLink" }, new object[] { true });
+                        GlobalConnection.SetAddDataXML(@"uspImportIDsAddUpd", dataSet, 0, new string[] { "IsLink" }, new object[] { true });
                         objUPC.ConfirmDownload(batchID);
                     }
                     GlobalError.Show("Downloaded Products Successfully.", "Download Products");
@@ -117,7 +115,6 @@ namespace EMilan
         }
         public void GetMyPartners()
         {
-            Int64 ID = 0;
             try
             {
                 DataTable dataTableOfImportIDs = objUPC.GetMyPartners(General.AWACSUserID, General.AWACSPWD);
@@ -140,8 +137,7 @@ namespace EMilan
                     {
                         if (BrironexConvert.ToInt64(row["FKLinkedID"]) != 0)
                         {
-                            string sExist = null;
-                            sExist = GlobalConnection.ExecuteSPReturnString("uspIsMasterIDExist", new string[] { "FKLinkedID", "MasterType" }, new object[]{
+                            string sExist = GlobalConnection.ExecuteSPReturnString("uspIsMasterIDExist", new string[] { "FKLinkedID", "MasterType" }, new object[]{
                                   row["FKLinkedID"],row["MasterType"]}, null);
                             if (string.IsNullOrEmpty(sExist) || string.IsNullOrWhiteSpace(sExist))
                             {
@@ -152,8 +148,7 @@ namespace EMilan
                     DataSet dataSet = new DataSet("NewDataSet");
                     dataSet.Tables.Add(dt);
                     dt.TableName = "Detail";
-                    ID = 0;
-                    GlobalConnection.SetAddDataXML(@"uspImportIDsAddUpd", dataSet, ID, new string[] { "IsLink" }, new object[] { true });
+                    GlobalConnection.SetAddDataXML(@"uspImportIDsAddUpd", dataSet, 0, new string[] { "IsLink" }, new object[] { true });
                     dt.WriteXml(General.gblstrExecutableDir + "\\BrironexTemp\\XMLPartnersIfDownload2.xml");
                     GlobalError.Show("Downloaded Partners Successfully.", "Download Partners");
                 }
